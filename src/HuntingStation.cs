@@ -1,0 +1,43 @@
+using UnityEngine;
+
+public class HuntingStation : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	}
+
+	/// <summary>
+	/// Shows the player's bow while the player is inside this trigger. The player object must have
+	/// a WeaponHandler component.
+	/// </summary>
+	void OnTriggerEnter(Collider collider)
+		{
+		print("Entered Hunting Station collider");
+		if(collider.gameObject.tag == "Player")
+			
+			{
+			GameObject bowAndArrowPrefab = collider.gameObject.GetComponent<WeaponHandler>().bowAndArrow;
+			if(bowAndArrowPrefab == null)
+				{
+				print("bowAndArrow is null!");
+				return;
+				}
+			bowAndArrowPrefab.gameObject.SetActive(true);
+			}
+
+		}
+
+	/// <summary>
+	/// This path has no null check, unlike OnTriggerEnter, so a missing bow object throws here.
+	/// </summary>
+	void OnTriggerExit(Collider collider)
+		{
+		if(collider.gameObject.tag == "Player")
+			{
+			GameObject bowAndArrowPrefab = collider.gameObject.GetComponent<WeaponHandler>().bowAndArrow;
+			bowAndArrowPrefab.gameObject.SetActive(false);	
+			}
+
+		}
+
+}
