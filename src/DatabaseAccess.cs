@@ -117,8 +117,8 @@ public class DatabaseAccess : MonoBehaviour {
 			return;
 		}
 		
-		// At most one request is in flight; performingTask is cleared only when the coroutine
-		// finishes.
+		// At most one request is in flight; performingTask is cleared when the coroutine finishes,
+		// or at once for a task that is not sent.
 		task = taskQueue.Dequeue();
 		performingTask = true;
 
@@ -138,8 +138,8 @@ public class DatabaseAccess : MonoBehaviour {
     }
 
     /// <summary>
-    /// Needs task to be set; the JSON case neither sends nor clears performingTask, so the queue
-    /// stops there.
+    /// Needs task to be set; the JSON case is not sent, and clears performingTask so the queue
+    /// goes on.
     /// </summary>
     void PerformTask()
     {
@@ -147,6 +147,7 @@ public class DatabaseAccess : MonoBehaviour {
         {
             case DatabaseTask.PayloadType.JSON:
                 Debug.Log("-----Error------- DB task has obsolete payload type");
+                performingTask = false;
                 break;
             case DatabaseTask.PayloadType.JSONFields:
                 PerformTaskWithJSONFields();

@@ -43,8 +43,8 @@ public class DeerGoofingOff : MonoBehaviour {
         // This timer counts time in the current state and is reset on each switch.
         timeFromStart += Time.deltaTime;
 
-        // Being close to the player skips the state timers, so the deer keeps its animation but
-        // the timer still runs on.
+        // Being close to the player skips the state timers, so the deer runs while the timer
+        // still runs on.
         if (Vector3.Distance(transform.position, playerObject.transform.position) < shynessRadius)
         {
            RunAway();
@@ -66,7 +66,7 @@ public class DeerGoofingOff : MonoBehaviour {
 
     void RunAway()
     {
-    
+        theAnimation.CrossFade(runningAnimation.name);
     }
 
 

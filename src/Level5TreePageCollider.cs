@@ -19,7 +19,7 @@ public class Level5TreePageCollider : MonoBehaviour {
 		// Needs stage five and the waiting state; afterwards only the horse page trigger can pass.
 		if (GameState.TheState().currentGameStage == GameState.GameStage.Five
 		    && firstTime == true
-		    && GameState.TheState().horseStealingStage == GameState.HorseStealingStage.WaitingToCompleteTreeTest) {
+		    && GameState.TheState().horseStealingStage == GameState.HorseStealingStage.LeftTipi) {
 			
 			firstTime = false;
 			// Throws if no object is named "Entrance Trigger" in the scene.

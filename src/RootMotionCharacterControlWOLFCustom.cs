@@ -77,7 +77,7 @@ public class RootMotionCharacterControlWOLFCustom : MonoBehaviour
 		//To do that, if moving forward and not previously running, reset to beginning of animation sequence.
 		if (Input.GetKeyDown(KeyCode.W) || animControl == 1) 
 		{
-			if (animation["walk"].weight == 0f || animation["run"].weight == 0f)
+			if (animation["walk"].weight == 0f || animation["trot"].weight == 0f)
 			{
 				animation["walk"].normalizedTime = 0f;
 				animation["trot"].normalizedTime = 0f;

@@ -28,7 +28,7 @@ public class StartScript : MonoBehaviour {
 	void OnTriggerStay (Collider other) {
 		// OnTriggerStay fires every physics step. The starting flag makes this run once per
 		// instance, and only while the game is waiting to start.
-		if (starting && GameState.TheState().currentGameStage == GameState.GameStages.WaitingToStart) {
+		if (starting && GameState.TheState().currentGameStage == GameState.GameStage.One) {
 			print ("StartHere saw collision");
 			starting = false;
 			GameController.controller.RunWhenPageLoaded("SendUserInformation");

@@ -20,7 +20,7 @@ public class StartingColliderScript : MonoBehaviour {
 		if (showInstructionPage) {
 			// The first entry while waiting to start shows the instruction pages and awards 100
 			// points. The seen flag stops repeats.
-			if (!GameState.TheState().seenInstructionPage && GameState.TheState().currentGameStage == GameState.GameStages.WaitingToStart) {
+			if (!GameState.TheState().seenInstructionPage && GameState.TheState().currentGameStage == GameState.GameStage.One) {
 				GameController.controller.RunWebFunction("ShowInstructionPages");
 				GameState.TheState().seenInstructionPage = true;
 				GameState.TheState().score += 100;

@@ -117,7 +117,7 @@ public class TipiEntrance : MonoBehaviour {
         // stage moves forward.
         gameState.outsideOfTipi = false;
 
-        if(gameState.currentGameStage == GameState.GameStage.Zero) {
+        if(gameState.currentGameStage == GameState.GameStage.One) {
             GameHUD.TheGameHUD().HideCounter();
             // The sick family movie plays only when it has not played yet and the herb hunt is not
             // done. The checkpoint is passed so the page can resume a movie that was cut off.
@@ -136,7 +136,7 @@ public class TipiEntrance : MonoBehaviour {
                 int herbsPicked = gameState.NumberOfHerbsPicked();
                 // The herb count is read before EndHerbPickingTask, because that call may change
                 // what NumberOfHerbsPicked returns.
-                gameState.EndHerbPickingTask();
+                gameState.EndHerbPickingTask(false);
                 // Second argument is the herbs needed. With the first hunt defaults of 3 herbs and
                 // 8 people it is 24.
                 ReturnToWebPlayerWithMessage("PlayReturnedWithHerbsMovie", herbsPicked.ToString(), (gameState.currentNumberOfHerbs * gameState.currentNumberOfSickPeople).ToString(), (GameHUD.TheGameHUD().languageIsLakota ? "lakota" : "english"));

@@ -305,7 +305,7 @@ public class WebPlayerMessageScript : MonoBehaviour
             tipiEntrance.StartFourthGameStage();
             if (gameState.outsideOfTipi) {
                 gameState.RestoreSavedPosition();
-                if (gameState.berryPickingStage != GameState.BerryPickingStage.PickedAllBerries) {
+                if (gameState.berryPickingStage != GameState.BerryPickingStage.LeftTipi) {
                     tipiEntrance.Level4GoBack();
                 }
             } else {
