@@ -5,16 +5,14 @@ using UnityEngine;
 
 public enum RootMotionComputationMode
 {
-	Translation,
 	XZTranslation,
 	ZTranslation
 }
 
 public class RootMotionComputer : MonoBehaviour
 {
-	// When this computer runs itself (not managed externally), moves the transform by deltaPosition.
+	// Set by the callers, which call ComputeRootMotion themselves and apply deltaPosition.
 	public bool applyMotion = true;
-	// True when another script calls ComputeRootMotion each frame; otherwise LateUpdate does.
 	public bool isManagedExternally;
 	public RootMotionComputationMode computationMode = RootMotionComputationMode.XZTranslation;
 	// Local-space root displacement of the last ComputeRootMotion.
@@ -29,7 +27,7 @@ public class RootMotionComputer : MonoBehaviour
 	}
 
 	// Sums weight * speed * rootMotionVelocity * Time.deltaTime over the enabled states with
-	// weight, keeping x and z (XZTranslation), only z (ZTranslation) or all (Translation).
+	// weight, keeping x and z (XZTranslation) or only z (ZTranslation).
 	public void ComputeRootMotion()
 	{
 		if (anim == null) anim = animation;
@@ -45,12 +43,5 @@ public class RootMotionComputer : MonoBehaviour
 		if (computationMode == RootMotionComputationMode.XZTranslation) sum = new Vector3(sum.x, 0f, sum.z);
 		else if (computationMode == RootMotionComputationMode.ZTranslation) sum = new Vector3(0f, 0f, sum.z);
 		deltaPosition = sum;
-	}
-
-	void LateUpdate()
-	{
-		if (isManagedExternally) return;
-		ComputeRootMotion();
-		if (applyMotion) transform.position = transform.position + transform.TransformDirection(deltaPosition);
 	}
 }
