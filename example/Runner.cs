@@ -124,7 +124,7 @@ public class Runner : IDisposable
 		return rest.Trim();
 	}
 
-	static GameObject Player => GameObject.FindWithTag("Player");
+	static GameObject Player => GameObject.FindWithTag("Player") ?? throw new ArgumentException("no active object tagged Player");
 
 	static GameObject Named(string name) => GameObject.Find(name) ?? throw new ArgumentException("no active object named " + name);
 
@@ -160,7 +160,10 @@ public class Runner : IDisposable
 				case "send": Named(arg).SendMessage(w[2], w.Count > 3 ? Rest(line, 3) : null); break;
 				case "hud": ShowHud(GUI.Drawn); return;
 				case "state": ShowState(); return;
-				case "player": output.WriteLine("player: at " + Player.transform.position + ", facing " + Player.transform.eulerAngles.y.ToString("F0")); return;
+				case "player":
+					Transform t = (arg != null ? Named(arg) : Player).transform;
+					output.WriteLine((arg ?? "player") + ": at " + t.position + ", facing " + t.eulerAngles.y.ToString("F0"));
+					return;
 				case "server":
 					if (arg == "stop") Server.Stop(); else StartServer();
 					output.WriteLine("game-log stand-in " + (arg == "stop" ? "stopped" : "started at " + Server.ProxyUrl));
