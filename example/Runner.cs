@@ -150,7 +150,11 @@ public class Runner : IDisposable
 				case "release": Input.Release(Key(Rest(line, 1))); break;
 				case "axis": Input.SetAxis(arg, float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture)); break;
 				case "mouse": Input.ClickMouse(); break;
-				case "button": GUI.Click(Rest(line, 1)); break;
+				case "button":
+					int n = 1;
+					bool nth = w.Count > 2 && int.TryParse(w[w.Count - 1], out n);
+					GUI.Click(nth ? string.Join(" ", w.Skip(1).Take(w.Count - 2)) : Rest(line, 1), n);
+					break;
 				case "type": GUI.Type(Rest(line, 1)); break;
 				case "goto":
 					Player.transform.position = Named(arg).transform.position;

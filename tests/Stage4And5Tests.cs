@@ -61,8 +61,8 @@ public class Stage4And5Tests
 		Assert.Contains("hud: box: The corral is straight ahead.!", pages);
 		Assert.Equal(GameState.HorseStealingStage.PassedHorseTest, play.State.horseStealingStage);
 
-		// The first "Use This" is the lance's; once it is held, the tomahawk's is the first.
-		play.Do("press return", "enter \"Rope Cutting Trigger\"", "press b", "button Use This", "press b", "button Use This", "press ctrl", "run 2");
+		// The second "Use This" is the tomahawk's (the lance's comes first).
+		play.Do("press return", "enter \"Rope Cutting Trigger\"", "press b", "button Use This 2", "press ctrl", "run 2");
 		Assert.True(GameObject.Find("Tomahawk Cut").GetComponent<Renderer>().enabled);
 		Assert.True(Playing("Corral Gate", "Open_Gate"));
 

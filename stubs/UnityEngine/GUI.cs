@@ -45,6 +45,7 @@ namespace UnityEngine
 	{
 		static List<string> frame = new List<string>();
 		static string click, typed, nextControlName, focused;
+		static int clickNth;
 
 		public delegate void WindowFunction(int id);
 
@@ -53,8 +54,12 @@ namespace UnityEngine
 		/// <summary>What the last frame drew, one line an element.</summary>
 		public static IReadOnlyList<string> Drawn { get; private set; } = new List<string>();
 
-		/// <summary>The host clicks the button or toggle with this label in the next frame.</summary>
-		public static void Click(string label) => click = label;
+		/// <summary>The host clicks the button or toggle with this label in the next frame (the nth one drawn with it).</summary>
+		public static void Click(string label, int nth = 1)
+		{
+			click = label;
+			clickNth = nth;
+		}
 
 		/// <summary>The host types text into the text field of the next frame.</summary>
 		public static void Type(string text) => typed = (typed ?? string.Empty) + text;
@@ -81,7 +86,7 @@ namespace UnityEngine
 
 		internal static bool Clicked(string label)
 		{
-			if (click != label)
+			if (click != label || --clickNth > 0)
 				return false;
 			frame.Add("clicked [" + label + "]");
 			click = null;
