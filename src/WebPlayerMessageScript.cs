@@ -217,6 +217,9 @@ public class WebPlayerMessageScript : MonoBehaviour
         // Must run before the switch, which reads the stage and flags this call loads.
         gameState.Initialize(message.At("gameState").GetString());  // gameState is an encapsulated JSON object
         SetBackgroundVolume(message);
+        // Read before the stage starts below, which set outsideOfTipi and reset the horse stage.
+        bool outside = gameState.outsideOfTipi;
+        bool onHorse = gameState.horseStealingStage == GameState.HorseStealingStage.OnHorse;
 
         switch(gameState.currentGameStage) {
         case GameState.GameStage.One: {
@@ -291,7 +294,7 @@ public class WebPlayerMessageScript : MonoBehaviour
         }
         case GameState.GameStage.Three: {
             tipiEntrance.StartThirdGameStage();
-            if (gameState.outsideOfTipi) {
+            if (outside) {
                 gameState.RestoreSavedPosition();
                 if (gameState.buffaloHuntStage == GameState.BuffaloHuntStage.KilledAllBuffalo) {
                     tipiEntrance.Level3GoBack();
@@ -303,7 +306,7 @@ public class WebPlayerMessageScript : MonoBehaviour
         }
         case GameState.GameStage.Four: {
             tipiEntrance.StartFourthGameStage();
-            if (gameState.outsideOfTipi) {
+            if (outside) {
                 gameState.RestoreSavedPosition();
                 if (gameState.berryPickingStage != GameState.BerryPickingStage.LeftTipi) {
                     tipiEntrance.Level4GoBack();
@@ -315,9 +318,9 @@ public class WebPlayerMessageScript : MonoBehaviour
         }
         case GameState.GameStage.Five: {
             tipiEntrance.StartFifthGameStage();
-            if (gameState.outsideOfTipi) {
+            if (outside) {
                 gameState.RestoreSavedPosition();
-                if (gameState.horseStealingStage == GameState.HorseStealingStage.OnHorse) {
+                if (onHorse) {
                     tipiEntrance.Level5GoBack();
                     GameObject.Find("rope_low_poly_truncated").GetComponent<DissolveRope>().Dissolve_Rope();
                     GameObject.Find("Horse Collider").GetComponent<MountHorse>().SwitchToHorse();
