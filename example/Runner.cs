@@ -157,7 +157,7 @@ public class Runner : IDisposable
 					Player.transform.rotation = Named(Rest(line, 1)).transform.rotation;
 					break;
 				case "run": Engine.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
-				case "send": Named(arg).SendMessage(w[2], w.Count > 3 ? Rest(line, 3) : null); break;
+				case "send": Named(arg).SendMessage(w[2], w.Count > 3 ? SendValue(Rest(line, 3)) : null); break;
 				case "hud": ShowHud(GUI.Drawn); return;
 				case "state": ShowState(); return;
 				case "player": output.WriteLine("player: at " + Player.transform.position + ", facing " + Player.transform.eulerAngles.y.ToString("F0")); return;
@@ -175,6 +175,9 @@ public class Runner : IDisposable
 		}
 		Frames();
 	}
+
+	/// <summary>A whole number is sent as an int (GoToLevel takes one), any other text as it is.</summary>
+	static object SendValue(string text) => int.TryParse(text, out int n) ? n : text;
 
 	static KeyCode Key(string name) =>
 		Input.KeyFromName(name) is KeyCode k && k != KeyCode.None ? k : throw new ArgumentException("unknown key " + name);
