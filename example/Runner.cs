@@ -153,8 +153,8 @@ public class Runner : IDisposable
 				case "button": GUI.Click(Rest(line, 1)); break;
 				case "type": GUI.Type(Rest(line, 1)); break;
 				case "goto":
-					Player.transform.position = Named(Rest(line, 1)).transform.position;
-					Player.transform.rotation = Named(Rest(line, 1)).transform.rotation;
+					Player.transform.position = Named(Rest(line, 1).Trim('"')).transform.position;
+					Player.transform.rotation = Named(Rest(line, 1).Trim('"')).transform.rotation;
 					break;
 				case "run": Engine.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
 				case "send": Named(arg).SendMessage(w[2], w.Count > 3 ? Rest(line, 3) : null); break;
