@@ -220,6 +220,7 @@ public static class Scenes
 		// Stage 1: the wolf tree, the wolves and the herbs.
 		GameObject treePlatform = Make("Wolf Tree Platform", 0, 80);
 		tipi.wolfManager = treePlatform.AddComponent<WolfManager>();
+		Trigger("Wolf Tree Hunting Station", 0, 80, treePlatform.transform).AddComponent<HuntingStation>();
 		Make("Wolf Tree Empty", 0, 80, tag: "WolfTreeEmpty").AddComponent<WolfScene>();
 		Make("Herb Path Start", 0, 90, tag: "HerbPathStart");
 		for (int i = 1; i <= 8; i++)
