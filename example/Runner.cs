@@ -153,12 +153,12 @@ public class Runner : IDisposable
 				case "button":
 					int n = 1;
 					bool nth = w.Count > 2 && int.TryParse(w[w.Count - 1], out n);
-					GUI.Click(nth ? string.Join(" ", w.Skip(1).Take(w.Count - 2)) : Rest(line, 1), n);
+					GUI.Click(nth ? string.Join(" ", w.Skip(1).Take(w.Count - 2)) : Rest(line, 1).Trim('"'), n);
 					break;
 				case "type": GUI.Type(Rest(line, 1)); break;
 				case "goto":
-					Player.transform.position = Named(arg).transform.position;
-					Player.transform.rotation = Named(arg).transform.rotation;
+					Player.transform.position = Named(Rest(line, 1).Trim('"')).transform.position;
+					Player.transform.rotation = Named(Rest(line, 1).Trim('"')).transform.rotation;
 					break;
 				case "run": Engine.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
 				case "send": Named(arg).SendMessage(w[2], w.Count > 3 ? SendValue(Rest(line, 3)) : null); break;
