@@ -50,6 +50,8 @@ public class CoherentMessages : MonoBehaviour
                        (System.Action)(() => Loaded7GenDocument()));
             couiView.View.BindCall("LogFromWeb", 
                        (System.Action<string>)((arg1) => DatabaseAccess.DoLogFromWeb(arg1)));
+            couiView.View.BindCall("UpdateGameState", 
+                       (System.Action<string>)((arg1) => DatabaseAccess.DoUpdateGameState(arg1)));
             couiView.View.BindCall("QueueDatabaseAccessTask", (System.Action<string, string>)
                        ((url, payload) => QueueDatabaseAccessTask(url, payload)));
             couiView.View.BindCall("QueueDatabaseAccessWithFieldsTask", (System.Action<string, string>)

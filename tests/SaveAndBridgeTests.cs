@@ -36,9 +36,7 @@ public class SaveAndBridgeTests
 		Assert.Contains("page function: CallWindowFunction(UpdateGameStateAndQuit, {", printed);
 		Assert.DoesNotContain("the game has quit", printed);
 
-		// Nothing in src/ or the page reaches DoUpdateGameState, so the host calls it.
-		DatabaseAccess.DoUpdateGameState("{\"gameStage\":\"Two\"}");
-		printed = play.Do("run 0.1");
+		printed = play.Do("page UpdateGameState {\"gameStage\":\"Two\"}");
 		Assert.Contains("game-log: POST http://www.gamestudio.example/fishlake_db/gamelogDB.php action=save-db-state userid=bob jsondata={\"gameStage\":\"Two\"}", printed);
 	}
 
