@@ -124,7 +124,7 @@ public class Runner : IDisposable
 		return rest.Trim();
 	}
 
-	static GameObject Player => GameObject.FindWithTag("Player");
+	static GameObject Player => GameObject.FindWithTag("Player") ?? throw new ArgumentException("the player is not active");
 
 	static GameObject Named(string name) => GameObject.Find(name) ?? throw new ArgumentException("no active object named " + name);
 
@@ -153,13 +153,14 @@ public class Runner : IDisposable
 				case "button": GUI.Click(Rest(line, 1)); break;
 				case "type": GUI.Type(Rest(line, 1)); break;
 				case "goto":
-					Player.transform.position = Named(Rest(line, 1)).transform.position;
-					Player.transform.rotation = Named(Rest(line, 1)).transform.rotation;
+					Player.transform.position = Named(Rest(line, 1).Trim('"')).transform.position;
+					Player.transform.rotation = Named(Rest(line, 1).Trim('"')).transform.rotation;
 					break;
 				case "run": Engine.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
 				case "send": Named(arg).SendMessage(w[2], w.Count > 3 ? Rest(line, 3) : null); break;
 				case "hud": ShowHud(GUI.Drawn); return;
 				case "state": ShowState(); return;
+				case "look": Look(Named(arg)); return;
 				case "player": output.WriteLine("player: at " + Player.transform.position + ", facing " + Player.transform.eulerAngles.y.ToString("F0")); return;
 				case "server":
 					if (arg == "stop") Server.Stop(); else StartServer();
@@ -217,6 +218,25 @@ public class Runner : IDisposable
 		shownHud = hud;
 		if (Quit)
 			output.WriteLine("the game has quit");
+	}
+
+	/// <summary>Where an object is and where it faces, its hidden children, the clips playing on it,
+	/// whether it is drawn (and in what colour) and its sound.</summary>
+	void Look(GameObject g)
+	{
+		var parts = new List<string> { "at " + g.transform.position, "facing " + (Math.Round(g.transform.eulerAngles.y) % 360).ToString("F0") };
+		foreach (Transform child in g.transform)
+			if (!child.gameObject.activeSelf)
+				parts.Add(child.gameObject.name + " hidden");
+		foreach (Animation a in g.GetComponentsInChildren<Animation>())
+			foreach (AnimationState s in a)
+				if (s.enabled && s.weight > 0)
+					parts.Add("playing " + s.name + " " + s.weight.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
+		if (g.GetComponent<Renderer>() is Renderer r)
+			parts.Add(!r.enabled ? "not drawn" : string.Format(System.Globalization.CultureInfo.InvariantCulture, "drawn red {0:0.##} blue {1:0.##}", r.material.color.r, r.material.color.b));
+		if (g.GetComponent<AudioSource>() is AudioSource sound)
+			parts.Add((sound.isPlaying ? "sound playing" : "sound stopped") + " at " + sound.volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
+		output.WriteLine("look: " + g.name + " " + string.Join(", ", parts));
 	}
 
 	void ShowHud(IEnumerable<string> lines)
