@@ -251,7 +251,7 @@ public static class Scenes
 		picker.animatedFlowerPrefab = Engine.Prefab(flowerPrefab);
 		picker.sparkleEffect = Sparkles();
 		for (int i = 1; i <= 3; i++)
-			Make("Flower", parent: Make("Flower Spot " + i, parent: basket.transform).transform).AddComponent<MeshRenderer>();
+			Make("Flower", 1, 149, Make("Flower Spot " + i, 1, 149, basket.transform).transform).AddComponent<MeshRenderer>();
 		Make("Purple Coneflower Bunch", 3, 152, tag: "purple_coneflower").AddComponent<ClickOnFlowerBunch>().flowerPickStation = station.transform;
 		Make("Yellow Flower Bunch", -3, 152, tag: "yellow_flower").AddComponent<ClickOnFlowerBunch>().flowerPickStation = station.transform;
 
@@ -304,7 +304,7 @@ public static class Scenes
 		berryPicker.sparkleEffect = Sparkles();
 		for (int i = 1; i <= 3; i++)
 		{
-			Make("Berry Spot " + i, parent: berryBasket.transform).AddComponent<MeshRenderer>();
+			Make("Berry Spot " + i, 81, -81, berryBasket.transform).AddComponent<MeshRenderer>();
 			Make("Bush Berry " + i, 83, -83 + i, tag: "berry-pick");
 		}
 		GameObject bearTrigger = Trigger("Level4BearCollider", 70, -70);

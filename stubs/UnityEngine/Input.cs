@@ -84,6 +84,15 @@ namespace UnityEngine
 			mouseHeld = true;
 		}
 
+		/// <summary>Lets every key, axis and button go, for a new run.</summary>
+		internal static void Reset()
+		{
+			held.Clear();
+			releaseAfterFrame.Clear();
+			axisOverride.Clear();
+			EndFrame();
+		}
+
 		/// <summary>Ends the frame's key-down and key-up events and lets pressed keys go.</summary>
 		internal static void EndFrame()
 		{
