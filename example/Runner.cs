@@ -194,7 +194,7 @@ public class Runner : IDisposable
 		if (view == null || !view.IsBound(function))
 			throw new ArgumentException("the page has no function " + function);
 		int count = view.ArgumentCount(function);
-		var args = new List<object>();
+		var args = new List<string>();
 		for (int i = 0; i < count; i++)
 		{
 			string word = i < count - 1 ? Words(rest).FirstOrDefault() ?? string.Empty : rest;

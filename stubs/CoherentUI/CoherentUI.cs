@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using UnityEngine;
 
 namespace Coherent.UI
@@ -56,9 +55,6 @@ namespace Coherent.UI
         /// <summary>Raised for every Load, on any view, before the listener's events.</summary>
         public static event Action<View, string> PageLoading;
 
-        public string CurrentPage { get; private set; }
-        public readonly List<string> PageHistory = new List<string>();
-        public readonly List<TriggeredEvent> TriggeredEvents = new List<TriggeredEvent>();
         public bool HasFocus { get; private set; }
 
         public View(BrowserViewListener listener)
@@ -73,8 +69,6 @@ namespace Coherent.UI
 
         public void Load(string url)
         {
-            CurrentPage = url;
-            PageHistory.Add(url);
             PageLoading?.Invoke(this, url);
             listener.RaisePageLoaded(url);
         }
@@ -87,40 +81,23 @@ namespace Coherent.UI
         public void TriggerEvent(string name, params object[] args)
         {
             var e = new TriggeredEvent { Name = name, Args = args ?? new object[0] };
-            TriggeredEvents.Add(e);
             EventTriggered?.Invoke(this, e);
         }
-
-        public IEnumerable<string> BoundNames => bound.Keys;
 
         public bool IsBound(string name) => bound.ContainsKey(name);
 
         public int ArgumentCount(string name) => bound[name].GetType().GetMethod("Invoke").GetParameters().Length;
 
-        /// <summary>
-        /// The page's part calling a bound function. String arguments are converted to the
-        /// parameter types; an unknown name or a wrong argument count throws.
-        /// </summary>
-        public object Call(string name, params object[] args)
+        /// <summary>The page's part calling a bound function (they all take strings); what it throws is logged.</summary>
+        public void Call(string name, params string[] args)
         {
-            if (!bound.TryGetValue(name, out Delegate handler))
-                throw new KeyNotFoundException("no function is bound under the name '" + name + "'");
-            args = args ?? new object[0];
-            // The delegate type's Invoke has the parameters the page passes (Method may differ for lambdas).
-            ParameterInfo[] ps = handler.GetType().GetMethod("Invoke").GetParameters();
-            if (ps.Length != args.Length)
-                throw new ArgumentException("'" + name + "' takes " + ps.Length + " argument(s), got " + args.Length);
-            object[] converted = new object[args.Length];
-            for (int i = 0; i < args.Length; i++)
-                converted[i] = Binding.ArgumentConverter.Convert(args[i], ps[i].ParameterType);
             try
             {
-                return handler.DynamicInvoke(converted);
+                bound[name].DynamicInvoke(args);
             }
-            catch (TargetInvocationException ex) when (ex.InnerException != null)
+            catch (TargetInvocationException ex)
             {
-                ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
-                throw;
+                Debug.LogError(ex.InnerException.GetType().Name + ": " + ex.InnerException.Message + " (in the page's call of " + name + ")");
             }
         }
     }
@@ -150,28 +127,11 @@ namespace Coherent.UI
     }
 }
 
+// Named in using directives by the scripts; nothing in it is called.
 namespace Coherent.UI.Binding
 {
-    public static class ArgumentConverter
-    {
-        public static object Convert(object value, Type type)
-        {
-            if (value == null || type.IsInstanceOfType(value)) return value;
-            if (value is string s)
-            {
-                if (type.IsEnum) return Enum.Parse(type, s, true);
-                return System.Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
-            }
-            if (type == typeof(string)) return System.Convert.ToString(value, CultureInfo.InvariantCulture);
-            return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
-        }
-    }
 }
 
 namespace CoherentUI
 {
-    // Only here so that `using CoherentUI;` resolves; the real package has types under this name.
-    internal static class NamespaceMarker
-    {
-    }
 }

@@ -15,7 +15,6 @@ namespace GameLog
     {
         public string Url;
         public List<KeyValuePair<string, string>> Fields = new List<KeyValuePair<string, string>>();
-        public int Status;
 
         /// <summary>The first value posted under this name, or null.</summary>
         public string Field(string name)
@@ -110,15 +109,13 @@ namespace GameLog
                     // Through a proxy the target is an absolute URL; otherwise it is a path on Host.
                     string url = target.StartsWith("/") ? "http://" + (host ?? "127.0.0.1") + target : target;
 
-                    int status = 405;
-                    string reply = "only POST is taken";
+                    int status = method == "POST" ? 200 : 405;
+                    string reply = method == "POST" ? "ok" : "only POST is taken";
                     if (method == "POST")
                     {
                         var post = new GameLogPost { Url = url, Fields = ParseForm(Encoding.UTF8.GetString(body, 0, read)) };
                         lock (gate)
                         {
-                            status = 200;
-                            post.Status = status;
                             posts.Add(post);
                             string userid = post.Field("userid");
                             string json = post.Field("jsondata");
@@ -128,9 +125,8 @@ namespace GameLog
                             Output.WriteLine(sb.ToString());
                             Output.Flush();
                         }
-                        reply = status == 200 ? "ok" : "server error";
                     }
-                    string reason = status == 200 ? "OK" : status == 500 ? "Internal Server Error" : "Method Not Allowed";
+                    string reason = status == 200 ? "OK" : "Method Not Allowed";
                     byte[] replyBytes = Encoding.UTF8.GetBytes(reply);
                     string head = "HTTP/1.1 " + status + " " + reason + "\r\nContent-Type: text/plain; charset=utf-8\r\n" +
                                   "Content-Length: " + replyBytes.Length + "\r\nConnection: close\r\n\r\n";

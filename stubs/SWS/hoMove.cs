@@ -12,11 +12,6 @@ public class hoMove : MonoBehaviour
 	// messages[i], when set, is sent with gameObject.SendMessage on reaching waypoints[i].
 	public string[] messages;
 
-	// Index of the waypoint being walked to (or last reached once the walk ends).
-	public int currentPoint { get { return next; } }
-	public bool isMoving { get { return moving; } }
-	public bool isPaused { get { return paused; } }
-
 	int next;
 	bool moving;
 	bool paused;

@@ -64,8 +64,6 @@ namespace UnityEngine
 		/// <summary>The host types text into the text field of the next frame.</summary>
 		public static void Type(string text) => typed = (typed ?? string.Empty) + text;
 
-		public static bool ClickPending => click != null;
-
 		internal static void BeginFrame()
 		{
 			frame = new List<string>();
