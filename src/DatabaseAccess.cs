@@ -218,13 +218,14 @@ public class DatabaseAccess : MonoBehaviour {
 		if (www.error == null)
 		{
  			Debug.Log("Ran remote script: " + task.RemoteScriptURL + " with result: " + www.text);
+			retries = 0;
 		}
 		else 
 		{
 			Debug.Log("Ran remote script: " + task.RemoteScriptURL + " with error: " + www.error);
 			
-			// Retries counts upward across failures and is reset only when they run out, so a
-			// later failing task starts from the count left behind.
+			// Retries counts this task's failures; it is reset on success and when they run out,
+			// so each task gets its own tries.
 			if (retries <= MaxRetries)
 			{
 				// After the wait, Update picks up the retry flag, so performingTask stays true and

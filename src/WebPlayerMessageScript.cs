@@ -324,6 +324,7 @@ public class WebPlayerMessageScript : MonoBehaviour
                     tipiEntrance.Level5GoBack();
                     GameObject.Find("rope_low_poly_truncated").GetComponent<DissolveRope>().Dissolve_Rope();
                     GameObject.Find("Horse Collider").GetComponent<MountHorse>().SwitchToHorse();
+                    gameState.horseStealingStage = GameState.HorseStealingStage.OnHorse;
                 }
             } else {
                 // The berry count is sent to the web page as the first argument.

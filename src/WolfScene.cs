@@ -40,14 +40,13 @@ public class WolfScene : MonoBehaviour {
         int arrowsUsed = gameState.currentNumberOfWolves * gameState.currentNumberOfArrowsPerWolf;
         if (arrowsFired < arrowsUsed) {
             int bonusPoints = 5 * (arrowsUsed - arrowsFired);
-            // Only this branch changes the score. Firing the whole allowance or more adds nothing
-            // here.
             gameState.score += 100 + bonusPoints;
             // Format slots: {0} is the bonus and {1} the arrows fired, in both languages.
             gameHUD.PutFullScreenText(string.Format(killedPackWithExtraArrowsText, bonusPoints, arrowsFired), 
                                       string.Format(killedPackWithExtraArrowsTextLakota, bonusPoints, arrowsFired), 
                                       MovePlayerToHerbPath);
         } else {
+            gameState.score += 100;
             gameHUD.PutFullScreenText(killedPackText, 
                                       killedPackTextLakota, 
                                       MovePlayerToHerbPath);

@@ -121,6 +121,11 @@ public class SaveAndBridgeTests
 		Assert.Equal(2, posts.Count);
 		Assert.Contains("\"gameStage\":\"Three\"", posts[0].Field("jsondata"));
 		Assert.Equal("http://log/after.php", posts[1].Url);
+		// Each failing save gets its own five tries, also after one that went out on its last try.
+		string later = play.Do("server stop", Play.Message("StartFourthGameStage"), "run 4", "run 4", "run 3", "server start", "run 3",
+			"server stop", Play.Message("StartFifthGameStage"), "run 4", "run 4", "run 3", "server start", "run 3");
+		Assert.DoesNotContain("Reached maximum number of retries", later);
+		Assert.Contains("\"gameStage\":\"Five\"", play.Runner.Server.Posts.Last().Field("jsondata"));
 	}
 
 	[Fact]
@@ -202,7 +207,8 @@ public class SaveAndBridgeTests
 			string[] where = (at ?? "").Split('|');
 			GameObject player = GameObject.FindWithTag("Player");
 			if (where[0] == "horse")
-				Assert.True(player == null && GameObject.Find("Horse Camera").GetComponent<Camera>().enabled, save + " should be on the horse");
+				Assert.True(player == null && GameObject.Find("Horse Camera").GetComponent<Camera>().enabled
+					&& play.State.horseStealingStage == GameState.HorseStealingStage.OnHorse, save + " should be on the horse, stage OnHorse");
 			else if (where[0] != "")
 				Assert.True(Near(where[0] == "saved" ? new Vector3(5, 0, 7) : At(where[0]), player.transform.position), save + " at " + where[0]);
 			if (where.Length > 1)

@@ -131,7 +131,7 @@ public class Stage1Tests
 		IntoTheTree(play, ",\"numberOfWolves\":1,\"numberOfArrowsPerWolf\":1");
 		string pack = play.Do(Shot.Concat(new[] { "collide \"Wolf 1\" \"Arrow(Clone)\"", "run 3" }).ToArray());
 		Assert.Contains("hud: box: Congratulations! You have elimated all of the rabid wolves.\n     You have received 100 points.\n", pack);
-		Assert.Equal(100, play.State.score);
+		Assert.Equal(100 + 100, play.State.score);
 		play.Do("press return");
 		Assert.Equal(GameState.HerbHuntStage.GoingToHerbPatch, play.State.herbHuntStage);
 	}
