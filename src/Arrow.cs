@@ -28,8 +28,12 @@ public class Arrow : MonoBehaviour {
         Vector3 mouseRotation = new Vector3(-Input.GetAxis("Aim Vertical") * mouseSensitivity * Time.deltaTime,
             Input.GetAxis("Aim Horizontal") * mouseSensitivity * Time.deltaTime,
             0);
-        bow.Rotate(mouseRotation);
-        bow.Rotate(new Vector3(0, 0, -bow.eulerAngles.z)); // roll compensation
+        // Only the arrow on the bow aims it; a fired copy holds the same bow.
+        if (isFired == false)
+        {
+            bow.Rotate(mouseRotation);
+            bow.Rotate(new Vector3(0, 0, -bow.eulerAngles.z)); // roll compensation
+        }
         // Show arrow on bow arrowDuration seconds after last arrow has been fired
         if ((Time.time - lastFireTime > arrowDuration) && (arrowVisible == false))
         {

@@ -36,7 +36,7 @@ public class BackgroundSound : MonoBehaviour {
   public void SetBackgroundCampVolume(float newVolume)
   {
     backgroundCampVolume = newVolume;
-    if (backgroundCamp && backgroundCamp.volume != 0.0f)
+    if (backgroundCamp && backgroundCamp.isPlaying)
     {
       backgroundCamp.volume = backgroundCampVolume;
     }
@@ -45,7 +45,7 @@ public class BackgroundSound : MonoBehaviour {
   public void SetBackgroundForestVolume(float newVolume)
   {
     backgroundForestVolume = newVolume;
-    if (backgroundForest && backgroundForest.volume != 0.0f)
+    if (backgroundForest && backgroundForest.isPlaying)
     {
       backgroundForest.volume = backgroundForestVolume;
     }

@@ -64,8 +64,7 @@ public class DatabaseAccess : MonoBehaviour {
     }
 	
 	/// <summary>
-	/// Together with the `&lt;=` check below, one request can be sent up to MaxRetries + 2 times in
-	/// total.
+	/// A failed request is sent again up to MaxRetries times.
 	/// </summary>
 	private const int MaxRetries = 3;
 	private const float RetryWaitInterval = 3.0f;
@@ -226,7 +225,7 @@ public class DatabaseAccess : MonoBehaviour {
 			
 			// Retries counts this task's failures; it is reset on success and when they run out,
 			// so each task gets its own tries.
-			if (retries <= MaxRetries)
+			if (retries < MaxRetries)
 			{
 				// After the wait, Update picks up the retry flag, so performingTask stays true and
 				// nothing else is dequeued meanwhile.

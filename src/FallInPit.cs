@@ -17,11 +17,9 @@ public class FallInPit : MonoBehaviour {
         player = GameObject.FindGameObjectWithTag("Player");
     }
    
-    /// <summary>
-    /// Fires for any collider, not only the player.
-    /// </summary>
     void OnTriggerEnter(Collider other)
     {
+        if(other.gameObject.tag != "Player") return;
         // The reset and the lost life wait until the full-screen text closes, so the player is not
         // moved while reading it.
         hud.PutFullScreenText(pitText, 

@@ -239,7 +239,7 @@ public class GameHUD : MonoBehaviour
 		GUILayout.BeginArea (scoreBoxPosition);
 		GUILayout.BeginVertical ();
 		if (languageIsLakota) {
-			GUILayout.Label ("Wóali: Núŋpa");
+			GUILayout.Label ("Wóali:   " + gameState.currentUserLevel.ToString ());
 			GUILayout.Label ("Wóiglamna:   " + gameState.score.ToString ());
 			GUILayout.Label ("Wičhóni:   " + gameState.lives.ToString ());
 		} else {
@@ -321,8 +321,7 @@ public class GameHUD : MonoBehaviour
 		GUILayout.BeginArea (new Rect ((Screen.width - promptWidth) / 2, Screen.height - promptHeight - promptBottomMargin, promptWidth, promptHeight));
 		GUILayout.BeginHorizontal ();
 
-		// Requires skin to be set; OnGUI checks for a null skin but this line does not.
-		GUIStyle style = new GUIStyle (skin.label);
+		GUIStyle style = new GUIStyle (GUI.skin.label);
 		style.alignment = TextAnchor.MiddleCenter;
 		if (languageIsLakota) {
 			GUILayout.Label (promptTextLakota, style);

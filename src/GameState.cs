@@ -374,8 +374,8 @@ public class GameState : MonoBehaviour
 		}
 			
     // This is the baseline for the save timer. JSONForCurrentState adds realtimeSinceStartup to
-    // it. For example, 120 s from the save plus 30 s of play writes 150.
-    timeElapsedInPreviousSession = timeElapsed;
+    // it, so the time run so far is taken off: 120 s from the save plus 30 s of play writes 150.
+    timeElapsedInPreviousSession = timeElapsed - Time.realtimeSinceStartup;
 	}
   
   /// <summary>
@@ -404,8 +404,6 @@ public class GameState : MonoBehaviour
 		theState[livesKey].Set(this.lives);
 		theState[userLevelKey].Set(this.currentUserLevel.ToString());
 		theState[gameStageKey].Set(this.currentGameStage.ToString());
-		// realtimeSinceStartup counts from application launch, not from the call to Initialize, so
-		// any time before the restore is also counted.
 		theState[timeElapsedKey].Set(timeElapsedInPreviousSession + Time.realtimeSinceStartup);
     
     int i=0;

@@ -27,14 +27,12 @@ public class HuntingStation : MonoBehaviour {
 
 		}
 
-	/// <summary>
-	/// This path has no null check, unlike OnTriggerEnter, so a missing bow object throws here.
-	/// </summary>
 	void OnTriggerExit(Collider collider)
 		{
 		if(collider.gameObject.tag == "Player")
 			{
 			GameObject bowAndArrowPrefab = collider.gameObject.GetComponent<WeaponHandler>().bowAndArrow;
+			if(bowAndArrowPrefab == null) return;
 			bowAndArrowPrefab.gameObject.SetActive(false);	
 			}
 

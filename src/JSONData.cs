@@ -61,7 +61,7 @@ public class JSONData
 		Debug.Log (JSONString);
 		System.Object o = Procurios.Public.JSON.JsonDecode(JSONString);
 
-		// On a failed decode the previous dictionary is kept and restorers still run against it.
+		// On a failed decode the previous dictionary is kept, and Restore runs no restorers.
 		if (o == null) {
 			return false;
 		}
@@ -99,9 +99,7 @@ public class JSONData
 
 	public void Restore(string JSONString)
 	{
-		RestoreDictionaryFromJSON (JSONString);
-
-		if(null != RestoreState)
+		if(RestoreDictionaryFromJSON (JSONString) && null != RestoreState)
 		{
 			RestoreState(this); 	// now give application objects a chance to unpack saved game data
 		}

@@ -79,8 +79,8 @@ public class JSONItem
 				containerAsHashtable[lastKeyAsString] = newArrayList;
 			}
 			
-			// Here -1 is passed through as the key, so appending directly under a table key is not
-			// resolved to the list end.
+			if (index == -1)
+				index = newArrayList.Count;
 			return new JSONItem (newArrayList, index);
 		} else if (container is ArrayList && lastKey is int) {
 			ArrayList containerAsArrayList = (container as ArrayList);

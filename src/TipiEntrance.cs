@@ -128,10 +128,8 @@ public class TipiEntrance : MonoBehaviour {
                 string restorePoint = gameData.Checkpoint();
                 ReturnToWebPlayerWithMessage("PlaySickFamilyMovie", restorePoint);
             }
-            
-            // This branch can run in the same call as the one above it, though both need the herb
-            // hunt state, so they don't normally both fire.
-            if(gameState.FinishedHerbPicking()) {
+            // The movie above, when asked for, is this visit's only page call.
+            else if(gameState.FinishedHerbPicking()) {
                 //Just finished one hunt.
                 int herbsPicked = gameState.NumberOfHerbsPicked();
                 // The herb count is read before EndHerbPickingTask, because that call may change
@@ -351,6 +349,7 @@ public class TipiEntrance : MonoBehaviour {
         foreach(var sign in fourthGameStageSigns) {
             sign.MakeInvisible();
         }
+        foreach(var sign in fifthGameStageSigns) sign.MakeInvisible();
 
         // The path name must match a path known to ConstrainToPath.
         constrainToPath.SetCurrentPath("Path To Pits");
@@ -402,6 +401,7 @@ public class TipiEntrance : MonoBehaviour {
         foreach(var sign in fourthGameStageSigns) {
             sign.MakeInvisible();
         }
+        foreach(var sign in fifthGameStageSigns) sign.MakeInvisible();
 
         constrainToPath.SetCurrentPath("Path To Buffalos");
     }
@@ -441,6 +441,7 @@ public class TipiEntrance : MonoBehaviour {
             sign.MakeVisible();
             sign.PointSignAwayFromTipi();
         }
+        foreach(var sign in fifthGameStageSigns) sign.MakeInvisible();
 
         constrainToPath.SetCurrentPath("Path To Berries");
     }

@@ -85,9 +85,8 @@ public class WeaponHandler : MonoBehaviour {
             sparkles.parent = sourceWeapon.transform;
         }
         if(animationIsPlaying) {
-            // Lerp by deltaTime divided by the time left, so the copy arrives close to duration.
-            // After duration the divisor goes to zero or negative, and arrival is then decided by
-            // the distance check.
+            // Lerp by deltaTime divided by the time left, so the copy arrives close to duration:
+            // the frame that reaches duration lerps by 1 or more and puts it on the target.
             float cappedSpeed = Time.deltaTime / (duration - timeElapsed);
             Vector3 destinationPosition = destinationWeapon.position;
             Quaternion destinationOrientation = destinationWeapon.rotation;
@@ -95,17 +94,18 @@ public class WeaponHandler : MonoBehaviour {
             sourceWeapon.transform.position =  Vector3.Lerp(sourceWeapon.transform.position, destinationPosition, cappedSpeed);
             timeElapsed += Time.deltaTime;
             if(yBias > 0) {
-                float t = timeElapsed / duration;
+                float t = Mathf.Clamp01(timeElapsed / duration);
                 // t(1-t) is 0 at both ends and largest at t = 0.5. With yBias 2 that gives a
-                // sideways push of 0.5.
+                // sideways push of 0.5. t stops at 1, so a frame past duration adds no push.
                 sourceWeapon.transform.position = sourceWeapon.transform.position + yBias * t * (1 - t) * biasVector;
             }
-            sourceWeapon.transform.rotation = Quaternion.Slerp(transform.rotation, destinationOrientation, cappedSpeed);
+            sourceWeapon.transform.rotation = Quaternion.Slerp(sourceWeapon.transform.rotation, destinationOrientation, cappedSpeed);
             // Arrival means being within 0.1 units. Target, callback and copy are then cleared so
             // the next throw starts fresh.
             if(Vector3.Distance(destinationPosition, sourceWeapon.transform.position) < 0.1f) {
                 if(sparkles != null) {
-                    // The sparkles are kept alive for 3 seconds after the hit.
+                    // The sparkles are kept alive for 3 seconds after the hit, apart from the copy.
+                    sparkles.parent = null;
                     Destroy(sparkles.gameObject, 3);
                     sparkles = null;
                 }

@@ -30,6 +30,8 @@ public class MenuAndHudTests
 	{
 		using var play = new Play();
 		Assert.Contains("hud: label: Lives:   10", play.NewGame());
+		Object.FindObjectOfType<GameHUD>().skin = null;
+		Assert.Contains("hud: label: Press the '?' key for help.", play.Do("run 0.1", "hud"));
 		Assert.Contains("hud: box: Move with cursor keys or w/a/s/d.\n     While moving", play.Do("press ?"));
 		Assert.Contains("hud: label: Level:   Six", play.Do("press return", Play.Message("StartFourthGameStage"), "press return"));
 

@@ -106,24 +106,24 @@ public class SaveAndBridgeTests
 	// ---- the rules ----
 
 	[Fact]
-	public void QueueSendsOneAtATimeInOrderAndGivesUpAfterFiveTries()
+	public void QueueSendsOneAtATimeInOrderAndGivesUpAfterFourTries()
 	{
 		using var play = new Play();
 		play.NewGame("bob");
 		string printed = play.Do("server stop", Play.Message("StartSecondGameStage"), "run 4", "run 4", "run 4",
 			Play.Message("StartThirdGameStage"), Fields("http://log/after.php", "{\"datatype\":\"object\",\"values\":{\"n\":\"1\"}}"),
 			"run 4", "server start", "run 4", "run 4");
-		// The stage two save is sent, retried four times and given up; the saves queued behind it wait,
+		// The stage two save is sent, retried three times and given up; the saves queued behind it wait,
 		// then go out in order once the server is back.
 		int giveUp = printed.IndexOf("log: Reached maximum number of retries without success");
-		Assert.Equal(5, printed.Substring(0, giveUp).Split("with error:").Length - 1);
+		Assert.Equal(4, printed.Substring(0, giveUp).Split("with error:").Length - 1);
 		var posts = play.Runner.Server.Posts;
 		Assert.Equal(2, posts.Count);
 		Assert.Contains("\"gameStage\":\"Three\"", posts[0].Field("jsondata"));
 		Assert.Equal("http://log/after.php", posts[1].Url);
-		// Each failing save gets its own five tries, also after one that went out on its last try.
-		string later = play.Do("server stop", Play.Message("StartFourthGameStage"), "run 4", "run 4", "run 3", "server start", "run 3",
-			"server stop", Play.Message("StartFifthGameStage"), "run 4", "run 4", "run 3", "server start", "run 3");
+		// Each failing save gets its own four tries, also after one that went out on its last try.
+		string later = play.Do("server stop", Play.Message("StartFourthGameStage"), "run 4", "run 3", "server start", "run 3",
+			"server stop", Play.Message("StartFifthGameStage"), "run 4", "run 3", "server start", "run 3");
 		Assert.DoesNotContain("Reached maximum number of retries", later);
 		Assert.Contains("\"gameStage\":\"Five\"", play.Runner.Server.Posts.Last().Field("jsondata"));
 	}
@@ -204,6 +204,7 @@ public class SaveAndBridgeTests
 			string printed = play.Do("button New Game", Restore(save), "page ExecuteOnPageLoad", Play.Message("ShowingGamePlayer"));
 			foreach (string line in lines.Split('|'))
 				Assert.True(printed.Contains(line), save + " should print " + line);
+			Assert.True(printed.Split("PlaySickFamilyMovie,").Length <= 2, save + " should ask for the sick family movie once at most");
 			string[] where = (at ?? "").Split('|');
 			GameObject player = GameObject.FindWithTag("Player");
 			if (where[0] == "horse")

@@ -124,6 +124,19 @@ public class Stage1Tests
 	}
 
 	[Fact]
+	public void AnArrowInFlightLeavesTheAimToTheBow()
+	{
+		using var play = new Play();
+		play.NewGame();
+		play.Do(Play.Message("StartHerbSearch"), "press return", "enter " + Tree);
+		play.Do(Shot);
+		Transform bow = GameObject.FindWithTag("bow-and-arrow").transform;
+		float before = bow.eulerAngles.y;
+		play.Do("axis \"Aim Horizontal\" 1", "run 5", "axis \"Aim Horizontal\" 0");
+		Assert.InRange(bow.eulerAngles.y - before, 5, 5.5f); // one degree a second, with the fired arrow alive
+	}
+
+	[Fact]
 	public void NoBonusWhenTheWholeArrowAllowanceIsUsed()
 	{
 		using var play = new Play();

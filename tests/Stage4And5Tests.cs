@@ -96,6 +96,9 @@ public class Stage4And5Tests
 		Assert.DoesNotContain("Congratulations", bare);
 		Assert.Equal(GameState.BerryPickingStage.PickedBerries, play.State.berryPickingStage);
 
+		// A throw that bows sideways and whose time ends between two frames still lands.
+		WeaponHandler thrower = GameObject.FindWithTag("Player").GetComponent<WeaponHandler>();
+		(thrower.yBias, thrower.duration) = (4, 0.25f);
 		string lance = play.Do("press b", "button Use This", "press ctrl", "run 5");
 		Assert.Contains("hud: box: Congratulations! You chased the bear away.", lance);
 		Assert.Equal(GameState.BerryPickingStage.EncouteredBear, play.State.berryPickingStage);

@@ -17,6 +17,8 @@ public class StartTests
 		data["tasks"][0]["completed"].Set(false);
 		data["tasks"][1]["task"].Set("pit-jumping-scenario");
 		data["FirstPersonController"]["position"].SetVector3(new Vector3(1, 2, -3.5f));
+		data["log"].AppendToList()["entry"].Set("first");
+		data["log"].AppendToList()["entry"].Set("second");
 
 		var restored = new JSONData();
 		restored.Restore(data.Checkpoint());
@@ -29,6 +31,7 @@ public class StartTests
 		Assert.Equal(2, tasks.Count);
 		Assert.Equal("bison-hunt", ((Hashtable)tasks[0])["task"]);
 		Assert.Equal(false, ((Hashtable)tasks[0])["completed"]);
+		Assert.Equal("second", ((Hashtable)((ArrayList)restored["log"].GetObject())[1])["entry"]);
 		Vector3 position = restored["FirstPersonController"]["position"].GetVector3();
 		Assert.Equal(new[] { 1f, 2f, -3.5f }, new[] { position.x, position.y, position.z });
 	}

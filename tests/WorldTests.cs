@@ -65,6 +65,10 @@ public class WorldTests
 		Assert.DoesNotContain("-85.0)", galloping);
 		Assert.Contains("playing grazing 1", Line(ride.Substring(ride.IndexOf("press 1")), "look: Horse"));
 		Assert.Contains("playing barking 1", Line(ride, "look: Demo Wolf"));
+
+		// Driven forward by the scene instead of the keys, the wolf walks on without a fault.
+		GameObject.Find("Demo Wolf").GetComponent<RootMotionCharacterControlWOLFCustom>().animControl = 1;
+		Assert.DoesNotContain("Exception", play.Do("run 1"));
 	}
 
 	[Fact]

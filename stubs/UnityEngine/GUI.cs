@@ -49,7 +49,8 @@ namespace UnityEngine
 
 		public delegate void WindowFunction(int id);
 
-		public static GUISkin skin;
+		/// <summary>The engine's built-in skin until a script sets its own.</summary>
+		public static GUISkin skin = new GUISkin { name = "built-in" };
 
 		/// <summary>What the last frame drew, one line an element.</summary>
 		public static IReadOnlyList<string> Drawn { get; private set; } = new List<string>();
