@@ -48,9 +48,9 @@ public class ThrowKnifeAtWolf : MonoBehaviour {
 			timeElapsed += Time.deltaTime;
 
 			if (yBias > 0.0f) {
-				var t = timeElapsed / duration;
+				var t = Mathf.Clamp01(timeElapsed / duration);
 				// The sideways offset is zero at the start and end and peaks at t = 0.5, where it
-				// is yBias × 0.25.
+				// is yBias × 0.25. t stops at 1, so a frame past duration adds none.
 				transform.position += yBias * t * (1.0f - t) * biasVector;
 			}
 
@@ -60,6 +60,7 @@ public class ThrowKnifeAtWolf : MonoBehaviour {
 			// player disarmed.
 			if (Vector3.Distance(destPosition, transform.position) < 0.1f) {
 				if (sparkles != null) { 
+					sparkles.parent = null;
 					Destroy(sparkles.gameObject, 3.0f); 
 					sparkles = null;
 				}
