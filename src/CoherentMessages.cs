@@ -75,7 +75,7 @@ public class CoherentMessages : MonoBehaviour
 
     void InitializeCoherentUISystem()
     {
-      CoherentUISystem system = FindObjectOfType<CoherentUISystem>() as CoherentUISystem;
+      CoherentUISystem system = FindObjectOfType<CoherentUISystem>();
       system.DisableWebSecutiry = true;
       system.EnableProxy = true;
     }
@@ -129,16 +129,16 @@ public class CoherentMessages : MonoBehaviour
     
     public void RunWhenPageLoaded(string function, string arg1 = "", string arg2 = "", string arg3 = "")
     {
-      this.pageLoaded += (PageLoaded)( () => { RunFunctionOnCurrentPage(function, arg1, arg2, arg3); } );
+      this.pageLoaded += () => { RunFunctionOnCurrentPage(function, arg1, arg2, arg3); };
       
     }
     
     public void SetLanguageInPage()
     {
-      this.pageLoaded += (PageLoaded)( () => { 
+      this.pageLoaded += () => { 
         string lang = (GameHUD.TheGameHUD().languageIsLakota) ? "Lakota" : "English";
         RunFunctionOnCurrentPage("SetLanguageFromUnity", lang, string.Empty, string.Empty);
-      });
+      };
     }
     
     public void WebViewReceivesFocus(bool focus)

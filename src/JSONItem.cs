@@ -260,8 +260,7 @@ public class JSONItem
 
 	
 	public Vector3 GetVector3( ) {
-		Vector3 vec = new Vector3 (At ("x").GetFloat (), At ("y").GetFloat (), At ("z").GetFloat ());
-		return (vec);
+		return new Vector3 (At ("x").GetFloat (), At ("y").GetFloat (), At ("z").GetFloat ());
 	}//end Get Vector3
 
 

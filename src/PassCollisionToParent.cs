@@ -7,6 +7,6 @@ public class PassCollisionToParent : MonoBehaviour {
 	/// without a parent.
 	/// </summary>
 	void OnCollisionEnter(Collision collision) {
-		((GameObject)transform.parent.gameObject).SendMessage ("OnCollisionEnter", collision);
+		transform.parent.gameObject.SendMessage ("OnCollisionEnter", collision);
 	}
 }
