@@ -8,7 +8,7 @@ public class BearLevel4 : MonoBehaviour {
   float timeInterval = 10; // stand every 10 seconds
   float idleInterval = 1.50f;
   bool awake = false;
-  bool initialAminamationFinished = false;
+  bool initialAnimationFinished = false;
   [HideInInspector] bool runningAway = false;
   public float runawaySpeed = 5;
   public AudioClip runawaySound;
@@ -31,7 +31,7 @@ public class BearLevel4 : MonoBehaviour {
 	}
 	
 	void Update () {
-    if (!awake || !initialAminamationFinished || bearGone)
+    if (!awake || !initialAnimationFinished || bearGone)
     {
       return;
     }
@@ -93,7 +93,7 @@ public class BearLevel4 : MonoBehaviour {
   
   public void DelegateLastWaypoint()
   {
-    initialAminamationFinished = true;
+    initialAnimationFinished = true;
     GetComponent<hoMove>().Stop();
     GameObject.Find("Level4BearCollider").SetActive(false);
 

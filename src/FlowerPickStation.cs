@@ -219,10 +219,10 @@ public class FlowerPickStation : MonoBehaviour {
 
     void FixPlayerPosition()
     {
-        GameObject pickFlowerConteinerFPPosition = GameObject.Find("Flower Pick FP Position");
+        GameObject pickFlowerContainerFPPosition = GameObject.Find("Flower Pick FP Position");
         player.GetComponent<CharacterMotor>().canControl = false; 
-        player.transform.position = pickFlowerConteinerFPPosition.transform.position;
-        player.transform.rotation = pickFlowerConteinerFPPosition.transform.rotation;
+        player.transform.position = pickFlowerContainerFPPosition.transform.position;
+        player.transform.rotation = pickFlowerContainerFPPosition.transform.rotation;
     }
 
     /// <summary>

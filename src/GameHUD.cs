@@ -224,7 +224,7 @@ public class GameHUD : MonoBehaviour
 	{
 		DrawUserScore ();
 
-		DrawPropmt ();
+		DrawPrompt ();
 
 		if (upperPromptText != null) {
 			DrawUpperPrompt ();
@@ -313,7 +313,7 @@ public class GameHUD : MonoBehaviour
 		}
 	}
 
-	void DrawPropmt ()
+	void DrawPrompt ()
 	{
 		// Read before the text field is drawn, because the field can consume the Return key event.
 		bool wasReturnKeyInput = (Event.current.keyCode == KeyCode.Return || Event.current.keyCode == KeyCode.KeypadEnter);

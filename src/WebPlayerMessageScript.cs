@@ -101,9 +101,9 @@ public class WebPlayerMessageScript : MonoBehaviour
         }
 
         if (message != null && message.HasKey("numberOfPeople") && message.HasKey("numberOfHerbs")) {
-            int numberOfSettlers = message.At("numberOfPeople").GetInt();
+            int numberOfPeople = message.At("numberOfPeople").GetInt();
             int numberOfHerbs = message.At("numberOfHerbs").GetInt();
-            tipiEntrance.BeginFirstHerbHunt(numberOfSettlers, numberOfHerbs);
+            tipiEntrance.BeginFirstHerbHunt(numberOfPeople, numberOfHerbs);
         } else {
             tipiEntrance.BeginFirstHerbHunt(8, 3);
         }
@@ -134,9 +134,9 @@ public class WebPlayerMessageScript : MonoBehaviour
         }
 
         if (message != null && message.HasKey("numberOfPeople") && message.HasKey("numberOfHerbs")) {
-            int numberOfSettlers = message.At("numberOfPeople").GetInt();
+            int numberOfPeople = message.At("numberOfPeople").GetInt();
             int numberOfHerbs = message.At("numberOfHerbs").GetInt();
-            tipiEntrance.BeginSecondHerbHunt(numberOfSettlers, numberOfHerbs);
+            tipiEntrance.BeginSecondHerbHunt(numberOfPeople, numberOfHerbs);
         } else {
             tipiEntrance.BeginSecondHerbHunt(24, 4);
         }

@@ -37,9 +37,9 @@ public class WolfScene : MonoBehaviour {
         GameState gameState = GameState.TheState();
         // Arrow allowance: wolves times arrows per wolf. Each arrow under it earns 5 points. For
         // example, 7 wolves at 5 arrows allow 35; firing 20 gives 5 × 15 = 75 bonus, 175 in all.
-        int arrowsUsed = gameState.currentNumberOfWolves * gameState.currentNumberOfArrowsPerWolf;
-        if (arrowsFired < arrowsUsed) {
-            int bonusPoints = 5 * (arrowsUsed - arrowsFired);
+        int arrowAllowance = gameState.currentNumberOfWolves * gameState.currentNumberOfArrowsPerWolf;
+        if (arrowsFired < arrowAllowance) {
+            int bonusPoints = 5 * (arrowAllowance - arrowsFired);
             gameState.score += 100 + bonusPoints;
             // Format slots: {0} is the bonus and {1} the arrows fired, in both languages.
             gameHUD.PutFullScreenText(string.Format(killedPackWithExtraArrowsText, bonusPoints, arrowsFired), 
