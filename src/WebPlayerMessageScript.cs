@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CoherentUI;
+using Coherent.UI;
 
 // Handles the commands that the web page sends to the WebPlayerMessage
 // function of this object.

@@ -1,4 +1,4 @@
-// Stand-in for Coherent UI (the HTML view middleware: Coherent.UI, Coherent.UI.Binding, CoherentUI);
+// Stand-in for Coherent UI (the HTML view middleware: Coherent.UI, Coherent.UI.Binding);
 // not the real package. A view that is created, "loads" pages by recording them, keeps the functions
 // bound for the page's part to call, and records the page functions the game triggers.
 using System;
@@ -129,9 +129,5 @@ namespace Coherent.UI
 
 // Named in using directives by the scripts; nothing in it is called.
 namespace Coherent.UI.Binding
-{
-}
-
-namespace CoherentUI
 {
 }
