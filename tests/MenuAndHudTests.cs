@@ -11,7 +11,7 @@ public class MenuAndHudTests
 	{
 		using var play = new Play();
 		Assert.Contains("hud: label: Welcome To Our Game!", play.All);
-		// The page's own save (J9) at the title, kept by the game-log stand-in.
+		// The page's own save at the title, kept by the game-log stand-in.
 		play.Do("page QueueDatabaseAccessWithFieldsTask " + SaveUrl + " {\"datatype\":\"object\",\"values\":{\"action\":\"save-db-state\","
 			+ "\"userid\":\"bob\",\"jsondata\":\"{\\\"userID\\\":\\\"bob\\\",\\\"score\\\":50,\\\"lives\\\":8,\\\"gameStage\\\":\\\"Two\\\"}\"}}");
 
