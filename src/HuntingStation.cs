@@ -16,13 +16,13 @@ public class HuntingStation : MonoBehaviour {
 		if(collider.gameObject.tag == "Player")
 			
 			{
-			GameObject bowAndArrowPrefab = collider.gameObject.GetComponent<WeaponHandler>().bowAndArrow;
-			if(bowAndArrowPrefab == null)
+			GameObject bowAndArrow = collider.gameObject.GetComponent<WeaponHandler>().bowAndArrow;
+			if(bowAndArrow == null)
 				{
 				print("bowAndArrow is null!");
 				return;
 				}
-			bowAndArrowPrefab.gameObject.SetActive(true);
+			bowAndArrow.gameObject.SetActive(true);
 			}
 
 		}
@@ -31,9 +31,9 @@ public class HuntingStation : MonoBehaviour {
 		{
 		if(collider.gameObject.tag == "Player")
 			{
-			GameObject bowAndArrowPrefab = collider.gameObject.GetComponent<WeaponHandler>().bowAndArrow;
-			if(bowAndArrowPrefab == null) return;
-			bowAndArrowPrefab.gameObject.SetActive(false);	
+			GameObject bowAndArrow = collider.gameObject.GetComponent<WeaponHandler>().bowAndArrow;
+			if(bowAndArrow == null) return;
+			bowAndArrow.gameObject.SetActive(false);	
 			}
 
 		}

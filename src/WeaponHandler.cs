@@ -87,11 +87,11 @@ public class WeaponHandler : MonoBehaviour {
         if(animationIsPlaying) {
             // Lerp by deltaTime divided by the time left, so the copy arrives close to duration:
             // the frame that reaches duration lerps by 1 or more and puts it on the target.
-            float cappedSpeed = Time.deltaTime / (duration - timeElapsed);
+            float lerpStep = Time.deltaTime / (duration - timeElapsed);
             Vector3 destinationPosition = destinationWeapon.position;
             Quaternion destinationOrientation = destinationWeapon.rotation;
             
-            sourceWeapon.transform.position =  Vector3.Lerp(sourceWeapon.transform.position, destinationPosition, cappedSpeed);
+            sourceWeapon.transform.position =  Vector3.Lerp(sourceWeapon.transform.position, destinationPosition, lerpStep);
             timeElapsed += Time.deltaTime;
             if(yBias > 0) {
                 float t = Mathf.Clamp01(timeElapsed / duration);
@@ -99,7 +99,7 @@ public class WeaponHandler : MonoBehaviour {
                 // sideways push of 0.5. t stops at 1, so a frame past duration adds no push.
                 sourceWeapon.transform.position = sourceWeapon.transform.position + yBias * t * (1 - t) * biasVector;
             }
-            sourceWeapon.transform.rotation = Quaternion.Slerp(sourceWeapon.transform.rotation, destinationOrientation, cappedSpeed);
+            sourceWeapon.transform.rotation = Quaternion.Slerp(sourceWeapon.transform.rotation, destinationOrientation, lerpStep);
             // Arrival means being within 0.1 units. Target, callback and copy are then cleared so
             // the next throw starts fresh.
             if(Vector3.Distance(destinationPosition, sourceWeapon.transform.position) < 0.1f) {
