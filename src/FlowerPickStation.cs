@@ -104,8 +104,8 @@ public class FlowerPickStation : MonoBehaviour {
                                     gameHUD.ShowCounter(basketCounterImage, 0);
                                 }
                             }
-                            // Returning false on text that is not a number presumably keeps the
-                            // reply box open.
+                            // Returning false on text that is not a number keeps the reply box
+                            // open.
                             return ok;
 
                         }, "Type Here", "Lél owá yo/ye");
