@@ -20,7 +20,7 @@ public class SaveAndBridgeTests
 	static bool Near(Vector3 a, Vector3 b) => Vector3.Distance(a, b) < 0.01f;
 
 	[Fact]
-	public void J9_SavePostsTheCheckpointAndUpdateGameStateAndQuitHandsItToThePage()
+	public void SavePostsTheCheckpointAndUpdateGameStateAndQuitHandsItToThePage()
 	{
 		using var play = new Play();
 		play.NewGame("bob");
@@ -41,7 +41,7 @@ public class SaveAndBridgeTests
 	}
 
 	[Fact]
-	public void J10_RestoringACheckpointPutsThePlayerBackInThatStage()
+	public void RestoringACheckpointPutsThePlayerBackInThatStage()
 	{
 		using var play = new Play();
 		play.NewGame("bob");
@@ -57,7 +57,7 @@ public class SaveAndBridgeTests
 	}
 
 	[Fact]
-	public void J11_PageBridgeCallsAndTheSwapBetweenPageAnd3DWorld()
+	public void PageBridgeCallsAndTheSwapBetweenPageAnd3DWorld()
 	{
 		using var play = new Play();
 		play.NewGame();
@@ -85,7 +85,7 @@ public class SaveAndBridgeTests
 	}
 
 	[Fact]
-	public void J12_NextStageAndGoToLevelStartTheStage()
+	public void NextStageAndGoToLevelStartTheStage()
 	{
 		using var play = new Play();
 		play.NewGame();

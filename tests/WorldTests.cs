@@ -19,7 +19,7 @@ public class WorldTests
 	const string TooFar = "hud: box: Stop! You have wandered too far off the path!";
 
 	[Fact]
-	public void J13_PathAndSignsFollowTheStageAndTheReturn()
+	public void PathAndSignsFollowTheStageAndTheReturn()
 	{
 		using var play = new Play();
 		play.NewGame();
@@ -41,7 +41,7 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void J14_KeysWalkThePlayerAndRideTheHorse()
+	public void KeysWalkThePlayerAndRideTheHorse()
 	{
 		using var play = new Play();
 		play.NewGame();
@@ -72,7 +72,7 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void J15_DeerAndSplineAnimalsLiveInTheCamp()
+	public void DeerAndSplineAnimalsLiveInTheCamp()
 	{
 		using var play = new Play();
 		play.NewGame();
